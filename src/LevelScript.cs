@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Start is empty, so this component adds no behaviour.
+/// </summary>
+public class LevelScript : MonoBehaviour 
+{
+	// Use this for initialization
+	void Start () {
+	
+	}
+}
