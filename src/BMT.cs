@@ -24,8 +24,8 @@ public class BMT {
 
             if (w > 1 || w == 0) continue;
             
-            // The factor -0.125 narrows the spread to a standard deviation of 0.5 before clamping.
-            float p = Mathf.Sqrt((-0.125f * Mathf.Log(w)) / w);
+            // The factor -0.5 narrows the spread to a standard deviation of 0.5 before clamping.
+            float p = Mathf.Sqrt((-0.5f * Mathf.Log(w)) / w);
             
             result = new Vector2(Mathf.Clamp(x1 * p, -1, 1), Mathf.Clamp(x2 * p, -1, 1));
 

@@ -72,9 +72,7 @@ public class CarAI : MonoBehaviour {
 		targetEnemie = null;
 		for (int i = 0; i < enemies.Length; i++) {
 			if (enemies[i].Destroyed) continue;
-			// Vector2.Distance drops z, so this compares x and y only; the nearest pick ignores
-			// the z axis.
-			float d = Vector2.Distance(transform.position, enemies[i].transform.position);
+			float d = Vector3.Distance(transform.position, enemies[i].transform.position);
 			if ( d < dist) {
 				dist = d;
 				enemie = enemies[i];
@@ -205,7 +203,7 @@ public class CarAI : MonoBehaviour {
 	public float CheckStaying (float dTime) {
 		// Movement is summed over frames; when the total passes 0.2 units, both totals reset, so
 		// only long, nearly still periods count as staying.
-		stayingShift += Vector2.Distance (transform.position, prevStaying);
+		stayingShift += Vector3.Distance (transform.position, prevStaying);
 		prevStaying = transform.position;
 
 		if (stayingShift > 0.2f) {

@@ -45,20 +45,18 @@ public class EnemyTankAI : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Unlike CarAI there is no destroyed check; enemies must hold at least one entry or the next
-	/// line throws.
+	/// Unlike CarAI this component has no destroyed state of its own and keeps running.
 	/// </summary>
 	void FixedUpdate() {
 		if (timer >= 0) timer -= Time.fixedDeltaTime;
 
-		// enemies[0] starts as the target even if it is destroyed; later entries replace it only
-		// when they are alive and closer.
-		Tank enemie = enemies[0];
-		float dist = Vector2.Distance(transform.position, enemie.transform.position);; 
+		// Starts from no target, as CarAI does; the nearest live enemy wins.
+		Tank enemie = null;
+		float dist = 1e17f;
 
-		for (int i = 1; i < enemies.Length; i++) {
+		for (int i = 0; i < enemies.Length; i++) {
 			if (enemies[i].Destroyed) continue;
-			float d = Vector2.Distance(transform.position, enemies[i].transform.position);
+			float d = Vector3.Distance(transform.position, enemies[i].transform.position);
 			if ( d < dist) {
 				dist = d;
 				enemie = enemies[i];

@@ -46,6 +46,7 @@ public class Game : MonoBehaviour {
 	{
 		Instance = this;
 		state = GameState.None;
+		audioSource.mute = !Sounds.MusicEnabled;
 	}
 
 	// Update is called once per frame

@@ -13,9 +13,7 @@ public class Gun : MonoBehaviour
 	public float Dispersion {
 		get 
 		{
-			// angularVelocity is added directly here, while addingAngularVelocityDispersionKoeff
-			// is never read.
-			return dispersion * (1f + addingTurretDispersionKoeff + addingGunDispersionKoeff + addingVelocityDispersionKoeff + angularVelocity);
+			return dispersion * (1f + addingTurretDispersionKoeff + addingGunDispersionKoeff + addingVelocityDispersionKoeff + addingAngularVelocityDispersionKoeff);
 		}
 	}
 	private float addingTurretDispersionKoeff;

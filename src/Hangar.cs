@@ -106,6 +106,10 @@ public class Hangar : MonoBehaviour {
 		}
 
 		details_0.SetActive(num == 0);
+		// Tank 1's upgrades, each hidden once bought, as gun_0_1 is.
+		details_1.SetActive(num == 1);
+		turret_1_1.SetActive(PlayerPrefs.GetInt("Turret_1_1", 0) < 1);
+		gun_1_1.SetActive(PlayerPrefs.GetInt("Gun_1_1", 0) < 1);
 
 		camPivot.position = tanks[num].transform.position;
 	}

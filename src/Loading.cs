@@ -39,6 +39,6 @@ public class Loading : MonoBehaviour
 
     public void TapToContinue()
     {
- 
+        asyncOp.allowSceneActivation = true;
     }
 }

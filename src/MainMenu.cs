@@ -17,10 +17,12 @@ public class MainMenu : MonoBehaviour
 
 	void Start () 
 	{
-		// Only the sound buttons are set from the saved value; the music buttons keep their scene
-		// state.
+		// Both pairs of buttons and the music show the saved values.
 		soundButtonOn.SetActive(Sounds.SoundEnabled);
 		soundButtonOff.SetActive(!Sounds.SoundEnabled);
+		musicButtonOn.SetActive(Sounds.MusicEnabled);
+		musicButtonOff.SetActive(!Sounds.MusicEnabled);
+		audioSource.mute = !Sounds.MusicEnabled;
 	}
 
 	void Update () 
@@ -67,6 +69,7 @@ public class MainMenu : MonoBehaviour
 		musicButtonOff.SetActive(true);
 		
 		Sounds.MusicEnabled = false;
+		audioSource.mute = true;
 	}
 
 	public void OnMusicOffButton()
@@ -76,6 +79,7 @@ public class MainMenu : MonoBehaviour
 		musicButtonOff.SetActive(false);
 
 		Sounds.MusicEnabled = true;
+		audioSource.mute = false;
 
 	}
 

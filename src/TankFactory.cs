@@ -21,9 +21,8 @@ public class TankFactory : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
-		// Float Random.Range can return exactly 0, and only then is findEnemies true; any other
-		// roll gives friends sidePoints_1.
-		bool findEnemies = Random.Range(0f, 1f) > 0 ? false : true;
+		// A coin toss decides which side the player's team takes.
+		bool findEnemies = Random.Range(0f, 1f) > 0.5f ? false : true;
 
 		friendPoints = findEnemies ? sidePoints_0 : sidePoints_1;
 		enemyPoints = findEnemies ? sidePoints_1 : sidePoints_0;
@@ -111,9 +110,8 @@ public class TankFactory : MonoBehaviour
 			// 3.
 			int pointIndex = i < playerPoint ? i : i+1;
 
-			// The level comes from i, not pointIndex, so friends take the first
-			// friendPoints.Length - 1 levels whichever slot the player holds.
-			Tank t = BuildTank(friendPoints[pointIndex], tankLevels[i]);
+			// The level comes from pointIndex, so friends take every level but the player's slot.
+			Tank t = BuildTank(friendPoints[pointIndex], tankLevels[pointIndex]);
 			friends[i] = t;
 			friends[i].tankLabel.SetGreen();
 		}
@@ -213,7 +211,7 @@ public class TankFactory : MonoBehaviour
 						{
 							if(index < 1)
 							{
-								// Both passes of this branch move slots to level 2.
+								// The first pass moves slots to level 2, the second to level 1.
 								tankLevelTypes[i] = 2;
 								tankCount1--;
 								find = true;
@@ -242,7 +240,7 @@ public class TankFactory : MonoBehaviour
 						{
 							if(index < 1)
 							{
-								tankLevelTypes[i] = 2;
+								tankLevelTypes[i] = 1;
 								find = true;
 								tankCount2--;
 								break;
