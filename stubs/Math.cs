@@ -15,14 +15,13 @@ namespace UnityEngine
 		public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 
 		public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
-		public static float Angle(Vector2 from, Vector2 to) { return Vector3.Angle(from, to); }
+		public static float Angle(Vector2 from, Vector2 to) { return Vector3.Angle(new Vector3(from.x, from.y, 0), new Vector3(to.x, to.y, 0)); }
 
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
 		public static Vector2 operator *(float d, Vector2 a) { return a * d; }
 		public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
 		public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
 	}
 
