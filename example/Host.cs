@@ -55,7 +55,7 @@ public static class Host
 			Engine.Step();
 			break;
 		case "axis":
-			Input.SetAxis(line.Substring(line.IndexOf(' ') + 1, line.LastIndexOf(' ') - line.IndexOf(' ') - 1).Trim(), float.Parse(w[w.Length - 1]));
+			Input.SetAxis(string.Join(" ", w, 1, w.Length - 2), float.Parse(w[w.Length - 1]));
 			break;
 		case "wait":
 			Engine.Run(float.Parse(w[1]));

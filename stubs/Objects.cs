@@ -22,9 +22,7 @@ namespace UnityEngine
 
 		public static void DontDestroyOnLoad(Object target)
 		{
-			var c = target as Component;
-			GameObject go = c != null ? c.gameObject : (GameObject)target;
-			go.transform.root.gameObject.keep = true;
+			((GameObject)target).transform.root.gameObject.keep = true;
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object
@@ -38,19 +36,15 @@ namespace UnityEngine
 
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			var c = original as Component;
-			if (c == null) return (T)(Object)Copy((GameObject)(Object)original);
-			var go = Copy(c.gameObject);
-			return (T)(Object)go.components[c.gameObject.components.IndexOf(c)];
+			return (T)(Object)Copy((GameObject)(Object)original);
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			var o = Instantiate(original);
-			var t = o is Component ? ((Component)o).transform : ((GameObject)o).transform;
-			t.position = position;
-			t.rotation = rotation;
-			return o;
+			var go = (GameObject)Instantiate(original);
+			go.transform.position = position;
+			go.transform.rotation = rotation;
+			return go;
 		}
 
 		// Copies the hierarchy, then points references that lie inside it at the copies.
