@@ -40,25 +40,26 @@ public static class Host
 	{
 		string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0) return;
+		float value;
+		bool number = float.TryParse(w[w.Length - 1], out value);
 		switch (w[0])
 		{
-		case "click":
+		case "click" when w.Length > 1:
 			var button = Array.Find(Object.FindObjectsOfType<Button>(), b => b.name == w[1]);
 			if (button == null) Console.WriteLine("no active button " + w[1]);
 			else button.onClick.Invoke();
 			Engine.Step();
 			break;
-		case "key":
+		case "key" when w.Length > 1:
 			Input.SetKey(w[1], true);
-			Engine.Step();
 			Input.SetKey(w[1], false);
 			Engine.Step();
 			break;
-		case "axis":
-			Input.SetAxis(string.Join(" ", w, 1, w.Length - 2), float.Parse(w[w.Length - 1]));
+		case "axis" when w.Length > 2 && number:
+			Input.SetAxis(string.Join(" ", w, 1, w.Length - 2), value);
 			break;
-		case "wait":
-			Engine.Run(float.Parse(w[1]));
+		case "wait" when w.Length == 2 && number:
+			Engine.Run(value);
 			break;
 		case "show":
 			Show();

@@ -17,7 +17,6 @@ public static class DecalBuilder
 	public static void BuildDecalForObject(Decal decal, GameObject affectedObject)
 	{
 		vertices.Clear();
-		if (affectedObject.GetComponent<Collider>() == null) return;
 		float h = decal.size / 2;
 		vertices.AddRange(new[] { new Vector3(-h, -h, 0), new Vector3(h, -h, 0), new Vector3(h, h, 0), new Vector3(-h, h, 0) });
 	}

@@ -93,22 +93,7 @@ namespace UnityEngine
 		static object Remap(object value, Dictionary<Object, Object> map)
 		{
 			var o = value as Object;
-			if (!ReferenceEquals(o, null)) return map.ContainsKey(o) ? map[o] : o;
-			var array = value as Array;
-			if (array != null && typeof(Object).IsAssignableFrom(array.GetType().GetElementType()))
-			{
-				var a = (Array)array.Clone();
-				for (int i = 0; i < a.Length; i++) a.SetValue(Remap(a.GetValue(i), map), i);
-				return a;
-			}
-			var list = value as IList;
-			if (list != null && value.GetType().IsGenericType && typeof(Object).IsAssignableFrom(value.GetType().GetGenericArguments()[0]))
-			{
-				var l = (IList)Activator.CreateInstance(value.GetType());
-				foreach (var item in list) l.Add(Remap(item, map));
-				return l;
-			}
-			return value;
+			return !ReferenceEquals(o, null) && map.ContainsKey(o) ? map[o] : value;
 		}
 	}
 
@@ -149,10 +134,6 @@ namespace UnityEngine
 			{
 				// A RectTransform takes the place of the plain Transform, as on a UI object.
 				var t = (Transform)(Component)c;
-				t.parentT = transform.parentT;
-				t.children = transform.children;
-				if (t.parentT != null) t.parentT.children[t.parentT.children.IndexOf(transform)] = t;
-				foreach (var child in t.children) child.parentT = t;
 				components[0] = t;
 				transform = t;
 				return c;
@@ -179,7 +160,7 @@ namespace UnityEngine
 
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
-		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
+		public override string name { get { return gameObject.name; } }
 
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
 	}
@@ -271,7 +252,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	public class HideInInspector : Attribute { }
 
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	[AttributeUsage(AttributeTargets.Class)]
 	public class RequireComponent : Attribute
 	{
 		public Type type;

@@ -120,7 +120,7 @@ namespace UnityEngine
 			}
 		}
 
-		public static int GetInt(string key, int defaultValue = 0)
+		public static int GetInt(string key, int defaultValue)
 		{
 			int v;
 			return Values.TryGetValue(key, out v) ? v : defaultValue;

@@ -15,7 +15,7 @@ public class BattleTests
 		Play.Load("Game");
 		Play.Run("key Escape", "click Restart");
 		Assert.Equal("Loading", Engine.scene);
-		Play.Run("wait 0.04");
+		Play.Run("wait 0.02");
 		Assert.Equal(1f, Time.timeScale);
 		Assert.InRange(Play.Find<Image>("LoadingBar").fillAmount, 0.3f, 0.7f);
 		Play.Run("wait 0.2");
@@ -220,20 +220,22 @@ public class BattleTests
 		foreach (var f in Play.Side(true).Append(Play.Player())) f.Damage(f.health);
 		Play.Run("wait 3.5");
 		Assert.Contains("[scene] MainMenu", Play.Run("key Escape"));
+		Assert.Equal("MainMenu", Engine.scene);
+		Assert.False(Engine.quit);
 	}
 
 	[Fact]
 	public void EscapePausesAndResumesTheBattle()
 	{
 		Play.Load("Game");
-		Play.Run("wait 1", "key Escape");
+		Play.Run("wait 1", "key Escape", "wait 0.02");
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(Play.Shown("Resume"));
 		Tank enemy = Play.Side(false)[0];
 		Vector3 position = enemy.transform.position;
 		Play.Run("wait 1");
 		Assert.Equal(position, enemy.transform.position);
-		Play.Run("key Escape");
+		Play.Run("key Escape", "wait 0.02");
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(Play.Shown("Pause"));
 		Play.Run("click Pause");
