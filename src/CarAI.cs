@@ -227,6 +227,7 @@ public class CarAI : MonoBehaviour {
 		destroyed = true;
 		tank.body.chassis.ExternalInput (0, 0);
 		Battle.Instance.RemoveTank(isFriend);
+		Destroy(target.gameObject);
 		Destroy(this);
 	}
 

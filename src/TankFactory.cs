@@ -48,7 +48,7 @@ public class TankFactory : MonoBehaviour
 		enemies = new Tank[enemyPoints.Length];
 		for (int i = 0; i < enemyPoints.Length; i++) 
 		{
-			Tank t = BuildTank(enemyPoints[i], tankLevels[i]);
+			Tank t = BuildTank(enemyPoints[i], tankLevels[i % tankLevels.Length]);
 			enemies[i] = t;
 			enemies[i].tankLabel.SetRed();
 		}

@@ -48,6 +48,13 @@ public class BattleTests
 		Assert.Equal(3, Battle.Instance.enemiesCount);
 		Assert.Equal(3, Battle.Instance.friendsCount);
 		Assert.Equal(Game.GameState.Game, Game.Instance.state);
+
+		// More enemy points than friend points still builds every enemy.
+		var factory = Factory();
+		factory.sidePoints_0 = factory.sidePoints_0.Append(factory.sidePoints_0[0]).ToArray();
+		var start = typeof(TankFactory).GetMethod("Start", BindingFlags.Instance | BindingFlags.NonPublic);
+		for (int i = 0; i < 8 && Battle.Instance.enemiesCount < 4; i++) start.Invoke(factory, null);
+		Assert.Equal(4, Battle.Instance.enemiesCount);
 	}
 
 	[Fact]
@@ -63,6 +70,15 @@ public class BattleTests
 		Play.Run("wait 3");
 		Assert.All(enemies, e => Assert.Null(e.GetComponent<CarAI>()));
 		Assert.All(friends.Where(f => !f.Destroyed), f => Assert.Equal(0f, f.body.chassis.speed, 1));
+
+		// The nearest enemy counts z too: the one close beside, not the far one in line.
+		Play.Load("Game");
+		Tank hunter = Build(0, new Vector3(300, 0, 0), 0), far = Build(0, new Vector3(300, 0, 200), 180), near = Build(0, new Vector3(320, 0, 10), 270);
+		var ai = hunter.gameObject.AddComponent<CarAI>();
+		ai.enemies = new[] { far, near };
+		ai.attackShootingDistance = 300;
+		Play.Run("wait 5");
+		Assert.True(near.health < near.maxHealth);
 	}
 
 	[Fact]
