@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class DestroyableObject : MonoBehaviour {
@@ -35,7 +34,7 @@ public class DestroyableObject : MonoBehaviour {
 			if (Sounds.SoundEnabled) {
 				// The sound object is not parented, so it outlives this object and removes itself
 				// after the clip finishes.
-				AudioSource src2 = CreateAudioSource("crashSound", 60.0f, 1f, Resources.Load<AudioClip>("Sounds/thud"), false, true, true);
+				CreateAudioSource("crashSound", 60.0f, 1f, Resources.Load<AudioClip>("Sounds/thud"), false, true, true);
 			}
 		}
 
@@ -47,22 +46,22 @@ public class DestroyableObject : MonoBehaviour {
 	/// audioClip.length, so a clip is required when it is true.
 	/// </summary>
 	public AudioSource CreateAudioSource(string audioName, float minDistance, float volume, AudioClip audioClip, bool loop, bool playNow, bool destroyAfterFinished) {
-        GameObject gameObject = new GameObject(audioName);
-        gameObject.transform.position = transform.position;
-        gameObject.transform.rotation = transform.rotation;
-        gameObject.transform.parent = null;
-        gameObject.AddComponent<AudioSource>();
-        gameObject.GetComponent<AudioSource>().minDistance = minDistance;
-        gameObject.GetComponent<AudioSource>().volume = volume;
-        gameObject.GetComponent<AudioSource>().clip = audioClip;
-        gameObject.GetComponent<AudioSource>().loop = loop;
-        gameObject.GetComponent<AudioSource>().spatialBlend = 1f;
+        GameObject newAudio = new GameObject(audioName);
+        newAudio.transform.position = transform.position;
+        newAudio.transform.rotation = transform.rotation;
+        newAudio.transform.parent = null;
+        newAudio.AddComponent<AudioSource>();
+        newAudio.GetComponent<AudioSource>().minDistance = minDistance;
+        newAudio.GetComponent<AudioSource>().volume = volume;
+        newAudio.GetComponent<AudioSource>().clip = audioClip;
+        newAudio.GetComponent<AudioSource>().loop = loop;
+        newAudio.GetComponent<AudioSource>().spatialBlend = 1f;
         if (playNow) {
-            gameObject.GetComponent<AudioSource>().Play();
+            newAudio.GetComponent<AudioSource>().Play();
         }
         if (destroyAfterFinished) {
-            UnityEngine.Object.Destroy(gameObject, audioClip.length);
+            Destroy(newAudio, audioClip.length);
         }
-        return gameObject.GetComponent<AudioSource>();
+        return newAudio.GetComponent<AudioSource>();
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class DestroyableTrigger : MonoBehaviour {
@@ -18,7 +17,6 @@ public class DestroyableTrigger : MonoBehaviour {
 		if (other.attachedRigidbody != null) {
 			Rigidbody rb = other.attachedRigidbody;
 
-			float vel = rb.velocity.magnitude;
 			// Momentum is mass times speed. For example, mass 2, speed 10 and a loss of 5 give
 			// momentum 15 and a new speed of 7.5.
 			float currImp = rb.mass * rb.velocity.magnitude;
@@ -45,7 +43,7 @@ public class DestroyableTrigger : MonoBehaviour {
 			}
 
 			if (Sounds.SoundEnabled) {
-				AudioSource src2 = CreateAudioSource("crashSound", 60.0f, 1f, Resources.Load<AudioClip>("Sounds/thud"), false, true, true);
+				CreateAudioSource("crashSound", 60.0f, 1f, Resources.Load<AudioClip>("Sounds/thud"), false, true, true);
 			}
 		}
 
@@ -54,22 +52,22 @@ public class DestroyableTrigger : MonoBehaviour {
 
 
 	public AudioSource CreateAudioSource(string audioName, float minDistance, float volume, AudioClip audioClip, bool loop, bool playNow, bool destroyAfterFinished) {
-        GameObject gameObject = new GameObject(audioName);
-        gameObject.transform.position = transform.position;
-        gameObject.transform.rotation = transform.rotation;
-        gameObject.transform.parent = null;
-        gameObject.AddComponent<AudioSource>();
-        gameObject.GetComponent<AudioSource>().minDistance = minDistance;
-        gameObject.GetComponent<AudioSource>().volume = volume;
-        gameObject.GetComponent<AudioSource>().clip = audioClip;
-        gameObject.GetComponent<AudioSource>().loop = loop;
-        gameObject.GetComponent<AudioSource>().spatialBlend = 1f;
+        GameObject newAudio = new GameObject(audioName);
+        newAudio.transform.position = transform.position;
+        newAudio.transform.rotation = transform.rotation;
+        newAudio.transform.parent = null;
+        newAudio.AddComponent<AudioSource>();
+        newAudio.GetComponent<AudioSource>().minDistance = minDistance;
+        newAudio.GetComponent<AudioSource>().volume = volume;
+        newAudio.GetComponent<AudioSource>().clip = audioClip;
+        newAudio.GetComponent<AudioSource>().loop = loop;
+        newAudio.GetComponent<AudioSource>().spatialBlend = 1f;
         if (playNow) {
-            gameObject.GetComponent<AudioSource>().Play();
+            newAudio.GetComponent<AudioSource>().Play();
         }
         if (destroyAfterFinished) {
-            UnityEngine.Object.Destroy(gameObject, audioClip.length);
+            Destroy(newAudio, audioClip.length);
         }
-        return gameObject.GetComponent<AudioSource>();
+        return newAudio.GetComponent<AudioSource>();
     }
 }
