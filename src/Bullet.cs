@@ -131,7 +131,7 @@ public class Bullet : MonoBehaviour {
 					Vector3 newDir = transform.forward - 2 * Vector3.Dot (transform.forward, hit.normal) * hit.normal;
 					transform.LookAt (transform.position + newDir);
 					if (Sounds.SoundEnabled) {
-						var aud = CreateAudioSource ("hitSound", 60, 1f, Resources.Load<AudioClip> ("Sounds/metal_hit"), false, true, true);
+						CreateAudioSource ("hitSound", 60, 1f, Resources.Load<AudioClip> ("Sounds/metal_hit"), false, true, true);
 					}
 					break;
 				}
@@ -142,18 +142,18 @@ public class Bullet : MonoBehaviour {
 					bool isWeek = frontArmour < 3 && sideArmour > 2;
 					// Effective thickness grows with the angle, e.g. 40 at 60 degrees counts as
 					// 80.
-					float armour = (isWeek ? sideArmour : frontArmour) / Mathf.Cos ((float)ang / 180 * Mathf.PI);
+					float armour = (isWeek ? sideArmour : frontArmour) / Mathf.Cos (ang / 180 * Mathf.PI);
 					if (characteristics.depth <= armour) {
 						tank.Damage (0);
 						if (Sounds.SoundEnabled) {
-							var aud = CreateAudioSource ("hitSound", 60, 1f, Resources.Load<AudioClip> ("Sounds/metal_hit"), false, true, true);
+							CreateAudioSource ("hitSound", 60, 1f, Resources.Load<AudioClip> ("Sounds/metal_hit"), false, true, true);
 						}
 						boom = true;
 						timer = 9.7f;
 						break;
 					} else if (isWeek) {
 						if (Sounds.SoundEnabled) {
-							var aud = CreateAudioSource ("hitSound", 60, 1f, Resources.Load<AudioClip> ("Sounds/metal_hit"), false, true, true);
+							CreateAudioSource ("hitSound", 60, 1f, Resources.Load<AudioClip> ("Sounds/metal_hit"), false, true, true);
 						}
 						tank.Damage (0);
 						// Thin side armour lets the shell pass, losing depth equal to the
@@ -167,7 +167,7 @@ public class Bullet : MonoBehaviour {
 					}
 					else {
 						if (Sounds.SoundEnabled) {
-							var aud = CreateAudioSource ("hitSound", 60, 1f, Resources.Load<AudioClip> ("Sounds/impact"), false, true, true);
+							CreateAudioSource ("hitSound", 60, 1f, Resources.Load<AudioClip> ("Sounds/impact"), false, true, true);
 						}
 						// Damage varies from 75% to 125% of its base value, e.g. 100 gives 75 to
 						// 125.

@@ -131,7 +131,7 @@ public class CarAI : MonoBehaviour {
 		
 		if (timer < 0) {
 			target.position = targetEnemie.transform.position;
-			var isReload = NavMesh.CalculatePath(transform.position, target.position, -1, nmp);
+			NavMesh.CalculatePath(transform.position, target.position, -1, nmp);
 			timer = nmpResetTime;
 		}
 

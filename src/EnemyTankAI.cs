@@ -111,7 +111,7 @@ public class EnemyTankAI : MonoBehaviour {
 		
 		// Unlike GetPos, this aims the path at the target's turret position.
 		if (timer < 0) {
-		var isReload = NavMesh.CalculatePath(transform.position, targetEnemie.body.turretTForm.position, -1, nmp);
+		NavMesh.CalculatePath(transform.position, targetEnemie.body.turretTForm.position, -1, nmp);
 		timer = nmpResetTime;
 		}
 
@@ -148,7 +148,7 @@ public class EnemyTankAI : MonoBehaviour {
 		}
 		
 		if (timer < 0) {
-		var isReload = NavMesh.CalculatePath(transform.position, targetEnemie.transform.position, -1, nmp);
+		NavMesh.CalculatePath(transform.position, targetEnemie.transform.position, -1, nmp);
 		timer = nmpResetTime;
 		}
 

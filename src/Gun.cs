@@ -154,11 +154,11 @@ public class Gun : MonoBehaviour
 			Vector2 dispToPoint = dispRadius * BMT.BoxMullerTransform();
 
 			Vector3 trgPoint = targetPoint 
-				+ base.transform.parent.parent.right * dispToPoint.x
-				+ base.transform.parent.parent.up * dispToPoint.y;
+				+ transform.parent.parent.right * dispToPoint.x
+				+ transform.parent.parent.up * dispToPoint.y;
 
 			_bullet.transform.LookAt(trgPoint);
-			bullet.StartFlying(bulletPosition.position, trgPoint, bulletChars, base.transform.root.gameObject);
+			bullet.StartFlying(bulletPosition.position, trgPoint, bulletChars, transform.root.gameObject);
 
 			ready = false;
 			timer = reloadTime;
@@ -167,7 +167,7 @@ public class Gun : MonoBehaviour
 			addingTurretDispersionKoeff = 2f;
 			addingGunDispersionKoeff = 1f;
 
-			GameObject _smoke = (GameObject)Instantiate(smokePref, particlePosition.position, particlePosition.rotation);
+			Instantiate(smokePref, particlePosition.position, particlePosition.rotation);
 			if(audioSource != null)
 			{
 				audioSource.Play();
