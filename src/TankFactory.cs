@@ -405,11 +405,10 @@ public class TankFactory : MonoBehaviour
 	/// </summary>
 	/// <returns>The tank.</returns>
 	/// <param name="spawnPoint">Spawn point.</param>
-	/// <param name="num">номер уровня танка (0, 1, 2...)</param>
-	public Tank BuildTank(Transform spawnPoint, int num)
+	/// <param name="tankLevel">номер уровня танка (0, 1, 2...)</param>
+	public Tank BuildTank(Transform spawnPoint, int tankLevel)
 	{
-		// num indexes tankDetails directly, so it must be below tankDetails.Length.
-		int tankLevel = num;		// уровень танка определяется в настройках
+		// tankLevel indexes tankDetails directly, so it must be below tankDetails.Length.
 
 		// построение базового корпуса танка (КОРПУС)
 		GameObject tank = Instantiate(
