@@ -6,7 +6,7 @@ using UnityStandardAssets.Cameras;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>J10 to J21: the loading scene and the battle.</summary>
+/// <summary>The loading scene and the battle.</summary>
 public class BattleTests
 {
 	[Fact]

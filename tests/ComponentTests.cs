@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityStandardAssets._2D;
 using Xunit;
 
-/// <summary>J22 to J24: components that no scene holds, placed as a scene would.</summary>
+/// <summary>Components that no scene holds, placed as a scene would.</summary>
 public class ComponentTests
 {
 	static Tank Build(Vector3 position, float yaw)

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J1 to J9: the main menu and the hangar.</summary>
+/// <summary>The main menu and the hangar.</summary>
 public class MenuTests
 {
 	static string Coins() { return Play.Find<Text>("Coins").text; }

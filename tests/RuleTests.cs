@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>The rules that the jobs rest on, grouped by class.</summary>
+/// <summary>The rules that the game rests on, grouped by class.</summary>
 public class RuleTests
 {
 	[Fact]
